@@ -1,0 +1,28 @@
+using ExprParser;
+using PABCSystem;
+using StmParser;
+
+namespace StmParser_implementation______
+{
+    public class StmExprPair
+    {
+        public StmBase Statement;
+        
+        public void InitFields()
+        {
+            
+        }
+        
+        public System.Tuple<StmBase, ExprParser.OptExprWrapper> Pair(ExprParser.OptExprWrapper a)
+        {
+            OptExprWrapper b = a;
+            return System.Tuple.Create(Statement, b);
+        }
+        
+        public StmExprPair() => InitFields();
+        
+        static StmExprPair()
+        {
+        }
+    }
+}

@@ -1,0 +1,79 @@
+using System;
+using System.IO;
+
+using PABCSystem;
+using StmParser;
+using MiscData;
+using ExprParser;
+
+namespace Test
+{
+    public class CompTester : Tester
+    {
+        public void InitDefaults2()
+        {
+            
+        }
+        
+        internal override Tester Copy()
+        {
+            return new CompTester();
+        }
+        
+        internal override void Test(string dir = "TestSuite\\TestComp")
+        {
+            var self = this;
+            var job = new CompTestJob(dir);
+            job.Tester = this;
+            try
+            {
+                var coreVars = new CompTestRun();
+                coreVars.Job = job;
+                {
+                    this.curr_dir = coreVars.Job.dir;
+                    this.SettingsFile = coreVars.Job.dir + "\\0.sactd";
+                    if (self.StartTesting()) return;
+                    self.LoadSettings();
+                    //Компиляция
+                    if (Program.TimedExecute(new TimedAction(coreVars.CompileScript), 2000))
+                    {
+                        PABCSystem.PABCSystem.Writeln($"{coreVars.Job.dir}: Error, compiling took too long!");
+                        return;
+                    }
+                    string str_res = coreVars.Script.ToString().Replace("#", "\\#").TrimEnd('\n');
+                    
+                    if (exp_opt_code == null)
+                    {
+                        // нету expopt -> генерация
+                        File.AppendAllText(SettingsFile, $"\n #ExpOptCode\n{str_res}\n");
+                        exp_opt_code = str_res;
+                    }
+                    else if (str_res != exp_opt_code)
+                    {
+                        // что-то пошло не так
+                        PABCSystem.PABCSystem.Writeln($"{coreVars.Job.dir}: Error, wrong code!");
+                    }
+                    
+                    //Оптимизация
+                    if (Program.TimedExecute(new TimedAction(coreVars.OptimizeScript), 2000))
+                    {
+                        PABCSystem.PABCSystem.Writeln($"{coreVars.Job.dir}: Error, optimizing took too long!");
+                        return;
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                {
+                    PABCSystem.PABCSystem.Writeln($"Exception in {job.dir}: {e}");
+                }
+            }
+        }
+        
+        public CompTester() => InitDefaults2();
+        
+        static CompTester()
+        {
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using PABCSystem;
+
+namespace Test
+{
+    public class DirectoryWorker
+    {
+        public DirectoryJob Job;
+        public Tester temp;
+        
+        public void InitFields()
+        {
+            
+        }
+        
+        public void Run()
+        {
+            temp.Test(Job.dir);
+            
+            lock (Job.Counter.done_lock) ++Job.Counter.done;
+        }
+        
+        public DirectoryWorker() => InitFields();
+        
+        static DirectoryWorker()
+        {
+        }
+    }
+}
