@@ -23,7 +23,7 @@ namespace Test
             return new ExecTester();
         }
         
-        internal override void Test(string dir = "TestSuite\\TestExec")
+        internal override void Test(string dir = "TestSuite/TestExec")
         {
             ExecTester self = this;
             var job = new ExecTestJob(dir);
@@ -34,7 +34,7 @@ namespace Test
                 coreVars.Job = job;
                 {
                     this.curr_dir = coreVars.Job.dir;
-                    this.SettingsFile = coreVars.Job.dir + "\\0.sactd";
+                    this.SettingsFile = coreVars.Job.dir + "/0.sactd";
                     if (self.StartTesting()) return;
                     self.LoadSettings();
                     if (!Settings.TryGetValue("#ExpOtp", out exp_otp)) exp_otp = null;

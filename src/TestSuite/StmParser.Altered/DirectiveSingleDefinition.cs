@@ -72,10 +72,11 @@ namespace StmParser
                 OptExprWrapper oew = OptExprWrapper.FromExpr(e);
                 OptExprBase oeb = oew.Optimize(new HashSet<string>(), new HashSet<string>()).GetMain();
                 
-                if (!(oew is IOptLiteralExpr)) throw new ConstExprExpectedException(nstp[1], oeb);
+                if (!(oeb is IOptLiteralExpr)) throw new ConstExprExpectedException(nstp[1], oeb);
                 
                 val = oeb.GetRes();
                 IsNum = val is double;
+                Access = VarAccessT.init_only;
             }
             else throw new InvalidVarAccessTypeException(null, nstp[1]);
         }
@@ -106,6 +107,7 @@ namespace StmParser
                 bw.Write((byte)0);
             }
             bw.Write((byte)Access);
+            bw.Write(IsNum);
         }
         
         /// <summary> Загружает StmBase из уже созданного потока </summary>
@@ -128,6 +130,7 @@ namespace StmParser
                 case 2: s.Access = VarAccessT.init_only; break;
                 default: throw new InvalidSngDefAccessTException(null);
             }
+            s.IsNum = br.ReadBoolean();
             
             return s;
         }
@@ -139,6 +142,7 @@ namespace StmParser
             System.Text.StringBuilder ___res = new System.Text.StringBuilder();
             ___res.Append("!SngDef ");
             ___res.Append(vname);
+            ___res.Append("=");
             ___res.Append(!IsNum ? "Str" : "Num");
             if (Access != VarAccessT.none)
             {

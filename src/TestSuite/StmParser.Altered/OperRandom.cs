@@ -26,7 +26,7 @@ namespace StmParser
         {
             InitFields();
             if (par.Length < 2) throw new InsufficientStmParamCount(sb.scr, 2, par);
-            vname = par[1];
+            vname = par[1].ToLower();
         }
         
         /// <summary> Упрощает выражение, заменяя константы на непосредственные значения </summary>

@@ -20,7 +20,7 @@ namespace Test
             var ep = prm;
             ep.SupprIO = true;
             
-            Script = new Script($@"{Job.dir}\{(Job.Tester.main_fname != null ? Job.Tester.main_fname : "Main.sac")}", ep);
+            Script = new Script($@"{Job.dir}/{(Job.Tester.main_fname != null ? Job.Tester.main_fname : "Main.sac")}", ep);
         }
         
         public void OptimizeScript()

@@ -20,7 +20,7 @@ namespace Test
             return new CompTester();
         }
         
-        internal override void Test(string dir = "TestSuite\\TestComp")
+        internal override void Test(string dir = "TestSuite/TestComp")
         {
             var self = this;
             var job = new CompTestJob(dir);
@@ -31,7 +31,7 @@ namespace Test
                 coreVars.Job = job;
                 {
                     this.curr_dir = coreVars.Job.dir;
-                    this.SettingsFile = coreVars.Job.dir + "\\0.sactd";
+                    this.SettingsFile = coreVars.Job.dir + "/0.sactd";
                     if (self.StartTesting()) return;
                     self.LoadSettings();
                     //Компиляция

@@ -14,14 +14,14 @@ namespace Test
         
         public void RunCompTester()
         {
-            new CompTester().Test("TestSuite\\TestComp");
+            new CompTester().Test("TestSuite/TestComp");
             
             lock (done_lock) ++done;
         }
         
         public void RunExecTester()
         {
-            new ExecTester().Test("TestSuite\\TestExec");
+            new ExecTester().Test("TestSuite/TestExec");
             
             lock (done_lock) ++done;
         }

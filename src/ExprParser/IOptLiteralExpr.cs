@@ -1,0 +1,7 @@
+namespace ExprParser
+{
+    ///<summary> Константа: её значение даёт GetRes </summary>
+    public interface IOptLiteralExpr
+    {
+    }
+}

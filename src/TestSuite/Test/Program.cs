@@ -1,0 +1,63 @@
+using System;
+using System.Runtime.ExceptionServices;
+using System.Threading;
+
+using PABCSystem;
+
+namespace Test
+{
+    public delegate void TimedAction();
+    
+    public static class Program
+    {
+        ///<summary> Выполняет p не дольше ms миллисекунд; возвращает true, если p пришлось прервать </summary>
+        public static bool TimedExecute(TimedAction p, int ms)
+        {
+            ExceptionDispatchInfo err = null;
+            bool aborted = false;
+            var te = new TimedExecution();
+            te.Config = new DelayConfig(ms);
+            te.exec_thr = new Thread(() =>
+            {
+                try
+                {
+                    p();
+                }
+                catch (ThreadAbortException)
+                {
+                    aborted = true;
+                }
+                catch (Exception e)
+                {
+                    err = ExceptionDispatchInfo.Capture(e);
+                }
+            });
+            var wait_thr = new Thread(te.WaitAndAbort);
+            te.exec_thr.Start();
+            wait_thr.Start();
+            te.exec_thr.Join();
+            // прерванный поток ждёт, пока WaitAndAbort не запишет res
+            if (!aborted) wait_thr.Abort();
+            wait_thr.Join();
+            err?.Throw();
+            return te.res;
+        }
+        
+        public static void Main()
+        {
+            try
+            {
+                var runner = new TestRunner();
+                runner.done_lock = new object();
+                new Thread(runner.RunExecTester).Start();
+                new Thread(runner.RunCompTester).Start();
+                while (runner.done < 2) PABCSystem.PABCSystem.Sleep(10);
+                PABCSystem.PABCSystem.Writeln("Testing done");
+            }
+            catch (Exception e)
+            {
+                PABCSystem.PABCSystem.Writeln($"{e}");
+            }
+        }
+    }
+}
