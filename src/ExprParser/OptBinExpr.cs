@@ -34,13 +34,16 @@ namespace ExprParser
         ///<summary> Приоритет: 0 для + -, 1 для * /, 2 для операнда </summary>
         static int Priority(OptExprBase e) => e is OptBinExpr b ? "+-".IndexOf(b.op) == -1 ? 1 : 0 : 2;
         
+        ///<summary> Тот же узел, если операнды не изменились, иначе новый </summary>
+        OptExprBase With(OptExprBase nl, OptExprBase nr) => nl == l && nr == r ? this : new OptBinExpr(op, nl, nr);
+        
         public override object Calc(Dictionary<string, double> nvs, Dictionary<string, string> svs) => Apply(op, l.Calc(nvs, svs), r.Calc(nvs, svs));
         
         public override OptExprBase Optimize()
         {
             OptExprBase nl = l.Optimize(), nr = r.Optimize();
             if (nl is IOptLiteralExpr && nr is IOptLiteralExpr) return new OptLiteralExpr(Apply(op, nl.GetRes(), nr.GetRes()));
-            return nl == l && nr == r ? this : new OptBinExpr(op, nl, nr);
+            return With(nl, nr);
         }
         
         public override bool ReadsVar(string vn) => l.ReadsVar(vn) || r.ReadsVar(vn);
@@ -48,7 +51,7 @@ namespace ExprParser
         public override OptExprBase ReplaceVars(Func<string, OptExprBase> f)
         {
             OptExprBase nl = l.ReplaceVars(f), nr = r.ReplaceVars(f);
-            return nl == l && nr == r ? this : new OptBinExpr(op, nl, nr);
+            return With(nl, nr);
         }
         
         public override string ToString()
