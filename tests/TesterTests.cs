@@ -7,7 +7,7 @@ using ExprParser;
 using StmParser;
 using Test;
 using Xunit;
-using static ExprParser_implementation______.ExprParser_implementation______;
+using static ExprParser.ExprParser;
 
 public class TesterTests
 {

@@ -47,8 +47,8 @@ namespace StmParser
             InitFields();
             if (par.Length < 2) throw new InsufficientStmParamCount(scr, 2, par);
             
-            string[] nstp = ExprParser_implementation______.ExprParser_implementation______.SmartSplit(par[1], ":", 2);
-            string[] pnt = ExprParser_implementation______.ExprParser_implementation______.SmartSplit(nstp[0], "=", 2);
+            string[] nstp = ExprParser.ExprParser.SmartSplit(par[1], ":", 2);
+            string[] pnt = ExprParser.ExprParser.SmartSplit(nstp[0], "=", 2);
             vname = pnt[0].ToLower();
             
             if (pnt[1].ToLower() == "num") IsNum = true;
@@ -61,7 +61,7 @@ namespace StmParser
             else if (nstp[1].ToLower() == "readonly") Access = VarAccessT.read_only;
             else if (nstp[1].ToLower().StartsWith("const"))
             {
-                nstp = ExprParser_implementation______.ExprParser_implementation______.SmartSplit(nstp[1], "=", 2);
+                nstp = ExprParser.ExprParser.SmartSplit(nstp[1], "=", 2);
                 if (nstp[0].ToLower() != "const")
                     throw new InvalidUseOfConstDefException(null);
                 

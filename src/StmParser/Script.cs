@@ -6,7 +6,6 @@ using System.Text;
 using PABCSystem;
 using ExprParser;
 using MiscData;
-using StmParser_implementation______;
 
 namespace StmParser
 {
@@ -46,7 +45,7 @@ namespace StmParser
             blocks.Add(bl);
             foreach (string line in PABCSystem.PABCSystem.ReadAllLines(fname))
             {
-                string[] par = ExprParser_implementation______.ExprParser_implementation______.SmartSplit(line.Replace("\r", ""));
+                string[] par = ExprParser.ExprParser.SmartSplit(line.Replace("\r", ""));
                 if (par[0] == "") continue;
                 if (par[0].StartsWith("#"))
                 {

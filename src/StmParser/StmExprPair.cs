@@ -2,7 +2,7 @@ using ExprParser;
 using PABCSystem;
 using StmParser;
 
-namespace StmParser_implementation______
+namespace StmParser
 {
     public class StmExprPair
     {

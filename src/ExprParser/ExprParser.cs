@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 
-namespace ExprParser_implementation______
+namespace ExprParser
 {
-    public static class ExprParser_implementation______
+    public static class ExprParser
     {
         ///<summary> Делит s по sep не больше чем на count частей (-1: без ограничения), не разделяя "..." и (...) </summary>
         public static string[] SmartSplit(string s, string sep = " ", int count = -1)
