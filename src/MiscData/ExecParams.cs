@@ -7,7 +7,7 @@ namespace MiscData
         public bool SupprIO;
         
         ///<summary> Задаёт полям значения по умолчанию </summary>
-        public void gl()
+        public void InitDefaults()
         {
             SupprIO = false;
         }

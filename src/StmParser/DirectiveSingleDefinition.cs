@@ -139,29 +139,29 @@ namespace StmParser
         public override string ToString()
         {
             string Result = "";
-            System.Text.StringBuilder ___res = new System.Text.StringBuilder();
-            ___res.Append("!SngDef ");
-            ___res.Append(vname);
-            ___res.Append("=");
-            ___res.Append(!IsNum ? "Str" : "Num");
+            System.Text.StringBuilder res = new System.Text.StringBuilder();
+            res.Append("!SngDef ");
+            res.Append(vname);
+            res.Append("=");
+            res.Append(!IsNum ? "Str" : "Num");
             if (Access != VarAccessT.none)
             {
-                ___res.Append(":");
+                res.Append(":");
                 
                 switch (Access)
                 {
                     case VarAccessT.read_only:
-                        ___res.Append("readonly");
+                        res.Append("readonly");
                         break;
                     case VarAccessT.init_only:
-                        ___res.Append("const=");
-                        if (val is double valNum) ___res.Append(valNum.ToString(nfi));
-                        else if (val is string valStr) ___res.Append($"\"{valStr}\"");
-                        else ___res.Append("null");
+                        res.Append("const=");
+                        if (val is double valNum) res.Append(valNum.ToString(nfi));
+                        else if (val is string valStr) res.Append($"\"{valStr}\"");
+                        else res.Append("null");
                         break;
                 }
             }
-            Result = ___res.ToString();
+            Result = res.ToString();
             return Result;
         }
         

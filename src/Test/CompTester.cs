@@ -10,7 +10,7 @@ namespace Test
 {
     public class CompTester : Tester
     {
-        public void InitDefaults2()
+        public void InitFields()
         {
             
         }
@@ -27,20 +27,20 @@ namespace Test
             job.Tester = this;
             try
             {
-                var coreVars = new CompTestRun();
-                coreVars.Job = job;
+                var run = new CompTestRun();
+                run.Job = job;
                 {
-                    this.curr_dir = coreVars.Job.dir;
-                    this.SettingsFile = coreVars.Job.dir + "/0.sactd";
+                    this.curr_dir = run.Job.dir;
+                    this.SettingsFile = run.Job.dir + "/0.sactd";
                     if (self.StartTesting()) return;
                     self.LoadSettings();
                     //Компиляция
-                    if (Program.TimedExecute(new TimedAction(coreVars.CompileScript), 2000))
+                    if (Program.TimedExecute(new TimedAction(run.CompileScript), 2000))
                     {
-                        PABCSystem.PABCSystem.Writeln($"{coreVars.Job.dir}: Error, compiling took too long!");
+                        PABCSystem.PABCSystem.Writeln($"{run.Job.dir}: Error, compiling took too long!");
                         return;
                     }
-                    string str_res = coreVars.Script.ToString().Replace("#", "\\#").TrimEnd('\n');
+                    string str_res = run.Script.ToString().Replace("#", "\\#").TrimEnd('\n');
                     
                     if (exp_opt_code == null)
                     {
@@ -51,13 +51,13 @@ namespace Test
                     else if (str_res != exp_opt_code)
                     {
                         // что-то пошло не так
-                        PABCSystem.PABCSystem.Writeln($"{coreVars.Job.dir}: Error, wrong code!");
+                        PABCSystem.PABCSystem.Writeln($"{run.Job.dir}: Error, wrong code!");
                     }
                     
                     //Оптимизация
-                    if (Program.TimedExecute(new TimedAction(coreVars.OptimizeScript), 2000))
+                    if (Program.TimedExecute(new TimedAction(run.OptimizeScript), 2000))
                     {
-                        PABCSystem.PABCSystem.Writeln($"{coreVars.Job.dir}: Error, optimizing took too long!");
+                        PABCSystem.PABCSystem.Writeln($"{run.Job.dir}: Error, optimizing took too long!");
                         return;
                     }
                 }
@@ -70,7 +70,7 @@ namespace Test
             }
         }
         
-        public CompTester() => InitDefaults2();
+        public CompTester() => InitFields();
         
         static CompTester()
         {

@@ -5,7 +5,7 @@ namespace Test
     public class DirectoryWorker
     {
         public DirectoryJob Job;
-        public Tester temp;
+        public Tester Tester;
         
         public void InitFields()
         {
@@ -14,7 +14,7 @@ namespace Test
         
         public void Run()
         {
-            temp.Test(Job.dir);
+            Tester.Test(Job.dir);
             
             lock (Job.Counter.done_lock) ++Job.Counter.done;
         }

@@ -19,7 +19,7 @@ namespace Test
         public void CompileScript()
         {
             MiscData.ExecParams prm = new MiscData.ExecParams();
-            prm.gl();
+            prm.InitDefaults();
             var ep = prm;
             ep.SupprIO = true;
             

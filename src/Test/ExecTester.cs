@@ -30,21 +30,21 @@ namespace Test
             job.Tester = this;
             try
             {
-                var coreVars = new ExecTestRun();
-                coreVars.Job = job;
+                var run = new ExecTestRun();
+                run.Job = job;
                 {
-                    this.curr_dir = coreVars.Job.dir;
-                    this.SettingsFile = coreVars.Job.dir + "/0.sactd";
+                    this.curr_dir = run.Job.dir;
+                    this.SettingsFile = run.Job.dir + "/0.sactd";
                     if (self.StartTesting()) return;
                     self.LoadSettings();
                     if (!Settings.TryGetValue("#ExpOtp", out exp_otp)) exp_otp = null;
                     //Компиляция
-                    if (Program.TimedExecute(new TimedAction(coreVars.CompileScript), 2000))
+                    if (Program.TimedExecute(new TimedAction(run.CompileScript), 2000))
                     {
-                        PABCSystem.PABCSystem.Write($"{coreVars.Job.dir}: Error, compiling took too long!{'\n'}");
+                        PABCSystem.PABCSystem.Write($"{run.Job.dir}: Error, compiling took too long!{'\n'}");
                         return;
                     }
-                    string str_res = coreVars.Script.ToString().Replace("#", "\\#").TrimEnd('\n');
+                    string str_res = run.Script.ToString().Replace("#", "\\#").TrimEnd('\n');
                     
                     if (exp_opt_code == null)
                     {
@@ -55,36 +55,36 @@ namespace Test
                     else if (str_res != exp_opt_code)
                     {
                         // что-то пошло не так
-                        PABCSystem.PABCSystem.Write($"{coreVars.Job.dir}: Error, wrong code!{'\n'}");
+                        PABCSystem.PABCSystem.Write($"{run.Job.dir}: Error, wrong code!{'\n'}");
                         return;
                     }
                     
                     //Оптимизация
-                    if (Program.TimedExecute(new TimedAction(coreVars.OptimizeScript), 2000))
+                    if (Program.TimedExecute(new TimedAction(run.OptimizeScript), 2000))
                     {
-                        PABCSystem.PABCSystem.Write($"{coreVars.Job.dir}: Error, optimizing took too long!{'\n'}");
+                        PABCSystem.PABCSystem.Write($"{run.Job.dir}: Error, optimizing took too long!{'\n'}");
                         return;
                     }
-                    str_res = coreVars.Script.ToString().Replace("#", "\\#").TrimEnd('\n');
+                    str_res = run.Script.ToString().Replace("#", "\\#").TrimEnd('\n');
                     if (str_res != exp_opt_code)
                     {
                         // что-то пошло не так
-                        PABCSystem.PABCSystem.Write($"{coreVars.Job.dir}: Error, wrong code after optimize!{'\n'}");
+                        PABCSystem.PABCSystem.Write($"{run.Job.dir}: Error, wrong code after optimize!{'\n'}");
                         return;
                     }
                     
                     //Выполнение
-                    coreVars.Output = new StringBuilder();
-                    coreVars.Script.otp = (string x) => coreVars.OnOutput(x);
-                    coreVars.Script.susp_called = () => coreVars.OnSuspended();
-                    coreVars.Script.stoped = () => coreVars.OnStopped();
-                    if (Program.TimedExecute(new TimedAction(coreVars.ExecuteScript), 5000)) coreVars.Output.Append("%aborted\n");
+                    run.Output = new StringBuilder();
+                    run.Script.otp = (string x) => run.OnOutput(x);
+                    run.Script.susp_called = () => run.OnSuspended();
+                    run.Script.stoped = () => run.OnStopped();
+                    if (Program.TimedExecute(new TimedAction(run.ExecuteScript), 5000)) run.Output.Append("%aborted\n");
                     
-                    str_res = coreVars.Output.ToString().TrimEnd('\n');
+                    str_res = run.Output.ToString().TrimEnd('\n');
                     if (exp_otp == null) File.AppendAllText(SettingsFile, $"\n #ExpOtp\n{str_res}\n");
                     else if (str_res != exp_otp)
                     {
-                        PABCSystem.PABCSystem.Write($"{coreVars.Job.dir}: Error, wrong output!{'\n'}");
+                        PABCSystem.PABCSystem.Write($"{run.Job.dir}: Error, wrong output!{'\n'}");
                         return;
                     }
                 }

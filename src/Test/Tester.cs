@@ -34,22 +34,22 @@ namespace Test
         {
             if (!File.Exists(SettingsFile))
             {
-                CompletionCounter td = new CompletionCounter();
+                CompletionCounter counter = new CompletionCounter();
                 int tot = 0;
-                td.done = 0;
-                td.done_lock = new object();
+                counter.done = 0;
+                counter.done_lock = new object();
                 foreach (var dir in Directory.EnumerateDirectories(curr_dir))
                 {
-                    var ThrDir = new DirectoryJob();
-                    ThrDir.Counter = td;
-                    ThrDir.dir = dir;
-                    var ThrTmp = new DirectoryWorker();
-                    ThrTmp.Job = ThrDir;
-                    ThrTmp.temp = this.Copy();
+                    var job = new DirectoryJob();
+                    job.Counter = counter;
+                    job.dir = dir;
+                    var worker = new DirectoryWorker();
+                    worker.Job = job;
+                    worker.Tester = this.Copy();
                     ++tot;
-                    new Thread(ThrTmp.Run).Start();
+                    new Thread(worker.Run).Start();
                 }
-                while (td.done < tot) PABCSystem.PABCSystem.Sleep(10);
+                while (counter.done < tot) PABCSystem.PABCSystem.Sleep(10);
                 return true;
             }
             return false;
