@@ -95,12 +95,12 @@ namespace StmParser
             if (val is double d)
             {
                 bw.Write((byte)1);
-                bw.Write((double)val);
+                bw.Write(d);
             }
             else if (val is string s)
             {
                 bw.Write((byte)2);
-                bw.Write((string)val);
+                bw.Write(s);
             }
             else
             {

@@ -14,13 +14,11 @@ namespace StmParser
         
         public static void Create(StmBlock bl, string[] par)
         {
-            string s = "";
             foreach (string fl in par.Skip(1))
             {
-                s = fl;
-                OptExprBase oeb = OptExprWrapper.FromExpr(Expr.FromString(s)).GetMain();
-                oeb = oeb.Optimize() as OptExprBase;
-                if (!(oeb is IOptLiteralExpr)) throw new ConstExprExpectedException(s, oeb);
+                OptExprBase oeb = OptExprWrapper.FromExpr(Expr.FromString(fl)).GetMain();
+                oeb = oeb.Optimize();
+                if (!(oeb is IOptLiteralExpr)) throw new ConstExprExpectedException(fl, oeb);
                 
                 bl.scr.ReadFile(null, StmBase.ObjToStr(oeb.GetRes()));
             }

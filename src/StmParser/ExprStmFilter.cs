@@ -15,8 +15,7 @@ namespace StmParser
         
         public bool IsNotExpression(StmBase a)
         {
-            StmBase b = a;
-            return b != Expression;
+            return a != Expression;
         }
         
         public ExprStmFilter() => InitFields();

@@ -52,15 +52,13 @@ namespace StmParser
         /// <summary> Оптимизирует StmBase, вычисляя все константные выражения </summary>
         public override StmBase Optimize(HashSet<string> nvn, HashSet<string> svn)
         {
-            OperOutput s = this;
-            return s.Simplify(Source.Optimize(nvn, svn));
+            return Simplify(Source.Optimize(nvn, svn));
         }
         
         /// <summary> Оптимизирует StmBase, вычисляя все константные выражения </summary>
         public override StmBase FinalOptimize(HashSet<string> nvn, HashSet<string> svn, HashSet<string> ovn)
         {
-            OperOutput s = this;
-            return s.Simplify(Source.FinalOptimize(nvn, svn, ovn));
+            return Simplify(Source.FinalOptimize(nvn, svn, ovn));
         }
         
         /// <summary> Возвращает все подвыражения в StmBase, которые могут вызывать ошибку при изменении vn </summary>

@@ -42,15 +42,13 @@ namespace StmParser
         /// <summary> Оптимизирует StmBase, вычисляя все константные выражения </summary>
         public override StmBase Optimize(HashSet<string> nvn, HashSet<string> svn)
         {
-            OperRandom s = this;
-            return s.Simplify(nvn, svn, null);
+            return Simplify(nvn, svn, null);
         }
         
         /// <summary> Оптимизирует StmBase, вычисляя все константные выражения </summary>
         public override StmBase FinalOptimize(HashSet<string> nvn, HashSet<string> svn, HashSet<string> ovn)
         {
-            OperRandom s = this;
-            return s.Simplify(nvn, svn, ovn);
+            return Simplify(nvn, svn, ovn);
         }
         
         /// <summary> Проверяет, присваивает ли StmBase что-то переменной vn </summary>

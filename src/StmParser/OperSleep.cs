@@ -19,7 +19,7 @@ namespace StmParser
         
         internal void Calc(ExecutingContext ec)
         {
-            int ms = (int)NumToInt(null, Duration.res);
+            int ms = NumToInt(null, Duration.res);
             if (ms < 0) throw new InvalidSleepLengthException(ec.scr, ms);
             PABCSystem.PABCSystem.Sleep(ms);
         }
@@ -46,7 +46,7 @@ namespace StmParser
             // sleep 5 or sleep 25+2*3+1 == sleep 32
             if (nl is SInputNValue)
             {
-                int ms = (int)NumToInt(null, nl.res);
+                int ms = NumToInt(null, nl.res);
                 if (ms < 0) throw new InvalidSleepLengthException(null, ms);
                 return new OperConstSleep(ms, bl);
             }
@@ -57,15 +57,13 @@ namespace StmParser
         /// <summary> Оптимизирует StmBase, вычисляя все константные выражения </summary>
         public override StmBase Optimize(HashSet<string> nvn, HashSet<string> svn)
         {
-            OperSleep s = this;
-            return s.Simplify(Duration.Optimize(nvn, svn));
+            return Simplify(Duration.Optimize(nvn, svn));
         }
         
         /// <summary> Оптимизирует StmBase, вычисляя все константные выражения </summary>
         public override StmBase FinalOptimize(HashSet<string> nvn, HashSet<string> svn, HashSet<string> ovn)
         {
-            OperSleep s = this;
-            return s.Simplify(Duration.FinalOptimize(nvn, svn, ovn));
+            return Simplify(Duration.FinalOptimize(nvn, svn, ovn));
         }
         
         /// <summary> Возвращает все подвыражения в StmBase, которые могут вызывать ошибку при изменении vn </summary>

@@ -15,8 +15,7 @@ namespace StmParser
         
         public System.Tuple<StmBase, ExprParser.OptExprWrapper> Pair(ExprParser.OptExprWrapper a)
         {
-            OptExprWrapper b = a;
-            return System.Tuple.Create(Statement, b);
+            return System.Tuple.Create(Statement, a);
         }
         
         public StmExprPair() => InitFields();

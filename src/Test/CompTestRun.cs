@@ -17,10 +17,9 @@ namespace Test
         {
             MiscData.ExecParams prm = new MiscData.ExecParams();
             prm.InitDefaults();
-            var ep = prm;
-            ep.SupprIO = true;
+            prm.SupprIO = true;
             
-            Script = new Script($@"{Job.dir}/{(Job.Tester.main_fname != null ? Job.Tester.main_fname : "Main.sac")}", ep);
+            Script = new Script($@"{Job.dir}/{(Job.Tester.main_fname != null ? Job.Tester.main_fname : "Main.sac")}", prm);
         }
         
         public void OptimizeScript()

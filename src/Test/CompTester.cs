@@ -22,51 +22,46 @@ namespace Test
         
         internal override void Test(string dir = "TestSuite/TestComp")
         {
-            var self = this;
             var job = new CompTestJob(dir);
             job.Tester = this;
             try
             {
                 var run = new CompTestRun();
                 run.Job = job;
+                this.curr_dir = run.Job.dir;
+                this.SettingsFile = run.Job.dir + "/0.sactd";
+                if (StartTesting()) return;
+                LoadSettings();
+                //Компиляция
+                if (Program.TimedExecute(new TimedAction(run.CompileScript), 2000))
                 {
-                    this.curr_dir = run.Job.dir;
-                    this.SettingsFile = run.Job.dir + "/0.sactd";
-                    if (self.StartTesting()) return;
-                    self.LoadSettings();
-                    //Компиляция
-                    if (Program.TimedExecute(new TimedAction(run.CompileScript), 2000))
-                    {
-                        PABCSystem.PABCSystem.Writeln($"{run.Job.dir}: Error, compiling took too long!");
-                        return;
-                    }
-                    string str_res = run.Script.ToString().Replace("#", "\\#").TrimEnd('\n');
-                    
-                    if (exp_opt_code == null)
-                    {
-                        // нету expopt -> генерация
-                        File.AppendAllText(SettingsFile, $"\n #ExpOptCode\n{str_res}\n");
-                        exp_opt_code = str_res;
-                    }
-                    else if (str_res != exp_opt_code)
-                    {
-                        // что-то пошло не так
-                        PABCSystem.PABCSystem.Writeln($"{run.Job.dir}: Error, wrong code!");
-                    }
-                    
-                    //Оптимизация
-                    if (Program.TimedExecute(new TimedAction(run.OptimizeScript), 2000))
-                    {
-                        PABCSystem.PABCSystem.Writeln($"{run.Job.dir}: Error, optimizing took too long!");
-                        return;
-                    }
+                    PABCSystem.PABCSystem.Writeln($"{run.Job.dir}: Error, compiling took too long!");
+                    return;
+                }
+                string str_res = run.Script.ToString().Replace("#", "\\#").TrimEnd('\n');
+                
+                if (exp_opt_code == null)
+                {
+                    // нету expopt -> генерация
+                    File.AppendAllText(SettingsFile, $"\n #ExpOptCode\n{str_res}\n");
+                    exp_opt_code = str_res;
+                }
+                else if (str_res != exp_opt_code)
+                {
+                    // что-то пошло не так
+                    PABCSystem.PABCSystem.Writeln($"{run.Job.dir}: Error, wrong code!");
+                }
+                
+                //Оптимизация
+                if (Program.TimedExecute(new TimedAction(run.OptimizeScript), 2000))
+                {
+                    PABCSystem.PABCSystem.Writeln($"{run.Job.dir}: Error, optimizing took too long!");
+                    return;
                 }
             }
             catch (Exception e)
             {
-                {
-                    PABCSystem.PABCSystem.Writeln($"Exception in {job.dir}: {e}");
-                }
+                PABCSystem.PABCSystem.Writeln($"Exception in {job.dir}: {e}");
             }
         }
         

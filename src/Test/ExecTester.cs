@@ -25,75 +25,70 @@ namespace Test
         
         internal override void Test(string dir = "TestSuite/TestExec")
         {
-            ExecTester self = this;
             var job = new ExecTestJob(dir);
             job.Tester = this;
             try
             {
                 var run = new ExecTestRun();
                 run.Job = job;
+                this.curr_dir = run.Job.dir;
+                this.SettingsFile = run.Job.dir + "/0.sactd";
+                if (StartTesting()) return;
+                LoadSettings();
+                if (!Settings.TryGetValue("#ExpOtp", out exp_otp)) exp_otp = null;
+                //Компиляция
+                if (Program.TimedExecute(new TimedAction(run.CompileScript), 2000))
                 {
-                    this.curr_dir = run.Job.dir;
-                    this.SettingsFile = run.Job.dir + "/0.sactd";
-                    if (self.StartTesting()) return;
-                    self.LoadSettings();
-                    if (!Settings.TryGetValue("#ExpOtp", out exp_otp)) exp_otp = null;
-                    //Компиляция
-                    if (Program.TimedExecute(new TimedAction(run.CompileScript), 2000))
-                    {
-                        PABCSystem.PABCSystem.Write($"{run.Job.dir}: Error, compiling took too long!{'\n'}");
-                        return;
-                    }
-                    string str_res = run.Script.ToString().Replace("#", "\\#").TrimEnd('\n');
-                    
-                    if (exp_opt_code == null)
-                    {
-                        // нету expopt -> генерация
-                        File.AppendAllText(SettingsFile, $"\n #ExpOptCode\n{str_res}\n");
-                        exp_opt_code = str_res;
-                    }
-                    else if (str_res != exp_opt_code)
-                    {
-                        // что-то пошло не так
-                        PABCSystem.PABCSystem.Write($"{run.Job.dir}: Error, wrong code!{'\n'}");
-                        return;
-                    }
-                    
-                    //Оптимизация
-                    if (Program.TimedExecute(new TimedAction(run.OptimizeScript), 2000))
-                    {
-                        PABCSystem.PABCSystem.Write($"{run.Job.dir}: Error, optimizing took too long!{'\n'}");
-                        return;
-                    }
-                    str_res = run.Script.ToString().Replace("#", "\\#").TrimEnd('\n');
-                    if (str_res != exp_opt_code)
-                    {
-                        // что-то пошло не так
-                        PABCSystem.PABCSystem.Write($"{run.Job.dir}: Error, wrong code after optimize!{'\n'}");
-                        return;
-                    }
-                    
-                    //Выполнение
-                    run.Output = new StringBuilder();
-                    run.Script.otp = (string x) => run.OnOutput(x);
-                    run.Script.susp_called = () => run.OnSuspended();
-                    run.Script.stoped = () => run.OnStopped();
-                    if (Program.TimedExecute(new TimedAction(run.ExecuteScript), 5000)) run.Output.Append("%aborted\n");
-                    
-                    str_res = run.Output.ToString().TrimEnd('\n');
-                    if (exp_otp == null) File.AppendAllText(SettingsFile, $"\n #ExpOtp\n{str_res}\n");
-                    else if (str_res != exp_otp)
-                    {
-                        PABCSystem.PABCSystem.Write($"{run.Job.dir}: Error, wrong output!{'\n'}");
-                        return;
-                    }
+                    PABCSystem.PABCSystem.Write($"{run.Job.dir}: Error, compiling took too long!\n");
+                    return;
+                }
+                string str_res = run.Script.ToString().Replace("#", "\\#").TrimEnd('\n');
+                
+                if (exp_opt_code == null)
+                {
+                    // нету expopt -> генерация
+                    File.AppendAllText(SettingsFile, $"\n #ExpOptCode\n{str_res}\n");
+                    exp_opt_code = str_res;
+                }
+                else if (str_res != exp_opt_code)
+                {
+                    // что-то пошло не так
+                    PABCSystem.PABCSystem.Write($"{run.Job.dir}: Error, wrong code!\n");
+                    return;
+                }
+                
+                //Оптимизация
+                if (Program.TimedExecute(new TimedAction(run.OptimizeScript), 2000))
+                {
+                    PABCSystem.PABCSystem.Write($"{run.Job.dir}: Error, optimizing took too long!\n");
+                    return;
+                }
+                str_res = run.Script.ToString().Replace("#", "\\#").TrimEnd('\n');
+                if (str_res != exp_opt_code)
+                {
+                    // что-то пошло не так
+                    PABCSystem.PABCSystem.Write($"{run.Job.dir}: Error, wrong code after optimize!\n");
+                    return;
+                }
+                
+                //Выполнение
+                run.Output = new StringBuilder();
+                run.Script.otp = (string x) => run.OnOutput(x);
+                run.Script.susp_called = () => run.OnSuspended();
+                run.Script.stoped = () => run.OnStopped();
+                if (Program.TimedExecute(new TimedAction(run.ExecuteScript), 5000)) run.Output.Append("%aborted\n");
+                
+                str_res = run.Output.ToString().TrimEnd('\n');
+                if (exp_otp == null) File.AppendAllText(SettingsFile, $"\n #ExpOtp\n{str_res}\n");
+                else if (str_res != exp_otp)
+                {
+                    PABCSystem.PABCSystem.Write($"{run.Job.dir}: Error, wrong output!\n");
+                    return;
                 }
             }
             catch (Exception e)
             {
-                {
-                    PABCSystem.PABCSystem.Writeln($"Exception in {job.dir}: {e}");
-                }
+                PABCSystem.PABCSystem.Writeln($"Exception in {job.dir}: {e}");
             }
         }
         
