@@ -20,7 +20,7 @@ namespace StmParser
         internal void Calc(ExecutingContext ec)
         {
             
-            OutputHandler handler = ec.scr.otp;
+            Action<string> handler = ec.scr.otp;
             if (handler != null) handler(Text);
         }
         

@@ -14,7 +14,7 @@ namespace StmParser
     {
         ///<summary> Настройки выполнения </summary>
         public ExecParams ep;
-        public OutputHandler otp;
+        public Action<string> otp;
         public Action susp_called;
         public Action stoped;
         ///<summary> Константы из !SngDef </summary>

@@ -33,7 +33,7 @@ namespace Test
                 if (StartTesting()) return;
                 LoadSettings();
                 //Компиляция
-                if (Program.TimedExecute(new TimedAction(run.CompileScript), 2000))
+                if (Program.TimedExecute(run.CompileScript, 2000))
                 {
                     PABCSystem.PABCSystem.Writeln($"{run.Job.dir}: Error, compiling took too long!");
                     return;
@@ -53,7 +53,7 @@ namespace Test
                 }
                 
                 //Оптимизация
-                if (Program.TimedExecute(new TimedAction(run.OptimizeScript), 2000))
+                if (Program.TimedExecute(run.OptimizeScript, 2000))
                 {
                     PABCSystem.PABCSystem.Writeln($"{run.Job.dir}: Error, optimizing took too long!");
                     return;

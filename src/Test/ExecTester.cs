@@ -37,7 +37,7 @@ namespace Test
                 LoadSettings();
                 if (!Settings.TryGetValue("#ExpOtp", out exp_otp)) exp_otp = null;
                 //Компиляция
-                if (Program.TimedExecute(new TimedAction(run.CompileScript), 2000))
+                if (Program.TimedExecute(run.CompileScript, 2000))
                 {
                     PABCSystem.PABCSystem.Write($"{run.Job.dir}: Error, compiling took too long!\n");
                     return;
@@ -58,7 +58,7 @@ namespace Test
                 }
                 
                 //Оптимизация
-                if (Program.TimedExecute(new TimedAction(run.OptimizeScript), 2000))
+                if (Program.TimedExecute(run.OptimizeScript, 2000))
                 {
                     PABCSystem.PABCSystem.Write($"{run.Job.dir}: Error, optimizing took too long!\n");
                     return;
@@ -76,7 +76,7 @@ namespace Test
                 run.Script.otp = (string x) => run.OnOutput(x);
                 run.Script.susp_called = () => run.OnSuspended();
                 run.Script.stoped = () => run.OnStopped();
-                if (Program.TimedExecute(new TimedAction(run.ExecuteScript), 5000)) run.Output.Append("%aborted\n");
+                if (Program.TimedExecute(run.ExecuteScript, 5000)) run.Output.Append("%aborted\n");
                 
                 str_res = run.Output.ToString().TrimEnd('\n');
                 if (exp_otp == null) File.AppendAllText(SettingsFile, $"\n #ExpOtp\n{str_res}\n");

@@ -6,12 +6,10 @@ using PABCSystem;
 
 namespace Test
 {
-    public delegate void TimedAction();
-    
     public static class Program
     {
         ///<summary> Выполняет p не дольше ms миллисекунд; возвращает true, если p пришлось прервать </summary>
-        public static bool TimedExecute(TimedAction p, int ms)
+        public static bool TimedExecute(Action p, int ms)
         {
             ExceptionDispatchInfo err = null;
             bool aborted = false;
