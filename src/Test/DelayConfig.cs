@@ -11,10 +11,10 @@ namespace Test
             
         }
         
-        public DelayConfig(int _t)
+        public DelayConfig(int _ms)
         {
             InitFields();
-            DelayMs = _t;
+            DelayMs = _ms;
         }
         
         protected internal DelayConfig() => InitFields();

@@ -66,8 +66,8 @@ namespace Test
                 var l = sfn_lines[i];
                 if (!l.StartsWith("#")) continue;
                 
-                StringBuilder c = new StringBuilder();
-                string r = l;
+                StringBuilder value = new StringBuilder();
+                string key = l;
                 
                 for (; ; )
                 {
@@ -81,10 +81,10 @@ namespace Test
                         break;
                     }
                     
-                    c.Append(l); c.Append('\n');
+                    value.Append(l); value.Append('\n');
                 }
-                if (!r.StartsWith(" "))
-                    Settings.Add(r, c.ToString().TrimEnd('\n'));
+                if (!key.StartsWith(" "))
+                    Settings.Add(key, value.ToString().TrimEnd('\n'));
             }
             if (!Settings.TryGetValue("#ExpOptCode", out exp_opt_code)) exp_opt_code = null;
             if (!Settings.TryGetValue("#MainFName", out main_fname)) main_fname = null;
