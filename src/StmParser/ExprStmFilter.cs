@@ -1,6 +1,5 @@
 using ExprParser;
 using PABCSystem;
-using StmParser;
 
 namespace StmParser
 {

@@ -32,11 +32,10 @@ namespace StmParser
         /// <summary> Упрощает выражение, заменяя константы на непосредственные значения </summary>
         public StmBase Simplify(HashSet<string> nvn, HashSet<string> svn, HashSet<string> ovn)
         {
-            StmBase Result = this;
             nvn.Add(vname);
             svn.Remove(vname);
             if (ovn != null) ovn.Remove(vname);
-            return Result;
+            return this;
         }
         
         /// <summary> Оптимизирует StmBase, вычисляя все константные выражения </summary>
