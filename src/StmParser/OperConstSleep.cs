@@ -27,7 +27,7 @@ namespace StmParser
         {
             base.Save(bw);
             bw.Write((byte)6);
-            bw.Write((byte)0x81);
+            bw.Write((byte)129);
             bw.Write(ms);
         }
         

@@ -20,8 +20,8 @@ namespace StmParser
                     case 1: return OperSleep.Load(br);
                     case 2: return OperRandom.Load(br);
                     case 3: return OperOutput.Load(br);
-                    case 0x81: return OperConstSleep.Load(br);
-                    case 0x83: return OperConstOutput.Load(br);
+                    case 129: return OperConstSleep.Load(br);
+                    case 131: return OperConstOutput.Load(br);
                 }
             throw new ScriptException($"Unknown operator type {g}:{t}");
         }
