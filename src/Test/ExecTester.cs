@@ -73,9 +73,9 @@ namespace Test
                 
                 //Выполнение
                 run.Output = new StringBuilder();
-                run.Script.otp = (string x) => run.OnOutput(x);
-                run.Script.susp_called = () => run.OnSuspended();
-                run.Script.stoped = () => run.OnStopped();
+                run.Script.otp = run.OnOutput;
+                run.Script.susp_called = run.OnSuspended;
+                run.Script.stoped = run.OnStopped;
                 if (Program.TimedExecute(run.ExecuteScript, 5000)) run.Output.Append("%aborted\n");
                 
                 str_res = run.Output.ToString().TrimEnd('\n');
