@@ -138,7 +138,6 @@ namespace StmParser
         /// <summary> Возвращает строковую форму выражения без отступов </summary>
         public override string ToString()
         {
-            string Result = "";
             System.Text.StringBuilder res = new System.Text.StringBuilder();
             res.Append("!SngDef ");
             res.Append(vname);
@@ -161,7 +160,7 @@ namespace StmParser
                         break;
                 }
             }
-            Result = res.ToString();
+            string Result = res.ToString();
             return Result;
         }
         

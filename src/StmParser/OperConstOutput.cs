@@ -62,8 +62,7 @@ namespace StmParser
         /// <summary> Возвращает строковую форму выражения без отступов </summary>
         public override string ToString()
         {
-            string Result = "";
-            Result = String.Format("Output \"{0}\" //Const", Text);
+            string Result = String.Format("Output \"{0}\" //Const", Text);
             return Result;
         }
         

@@ -97,8 +97,7 @@ namespace StmParser
         /// <summary> Возвращает строковую форму выражения без отступов </summary>
         public override string ToString()
         {
-            string Result = "";
-            Result = String.Format("Output {0}", Source);
+            string Result = String.Format("Output {0}", Source);
             return Result;
         }
         

@@ -86,8 +86,7 @@ namespace StmParser
         /// <summary> Возвращает строковую форму выражения без отступов </summary>
         public override string ToString()
         {
-            string Result = "";
-            Result = String.Format("Random {0} //Const", vname);
+            string Result = String.Format("Random {0} //Const", vname);
             return Result;
         }
         

@@ -102,8 +102,7 @@ namespace StmParser
         /// <summary> Возвращает строковую форму выражения без отступов </summary>
         public override string ToString()
         {
-            string Result = "";
-            Result = String.Format("Sleep {0}", Duration);
+            string Result = String.Format("Sleep {0}", Duration);
             return Result;
         }
         
