@@ -75,7 +75,7 @@ namespace ExprParser
             {
                 while (i < s.Length && (char.IsLetterOrDigit(s[i]) || s[i] == '_')) ++i;
                 string name = s.Substring(start, i - start).ToLower();
-                return name == "null" ? new OptLiteralExpr(null) : (OptExprBase)new OptVarExpr(name);
+                return name == "null" ? new OptLiteralExpr(null) : new OptVarExpr(name);
             }
             throw Error(s);
         }

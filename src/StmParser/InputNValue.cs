@@ -72,7 +72,7 @@ namespace StmParser
         public InputNValue Simplify(OptExprWrapper ne)
         {
             if (ne.GetMain() is IOptLiteralExpr) return new SInputNValue(StmBase.ObjToNum(ne.GetMain().GetRes()));
-            return ne == e ? this : (InputNValue)new DInputNValue(ne);
+            return ne == e ? this : new DInputNValue(ne);
         }
         
         public override InputNValue Optimize(HashSet<string> nvn, HashSet<string> svn) => Simplify(e.Optimize(nvn, svn));

@@ -72,7 +72,7 @@ namespace StmParser
         public InputSValue Simplify(OptExprWrapper ne)
         {
             if (ne.GetMain() is IOptLiteralExpr) return new SInputSValue(StmBase.ObjToStr(ne.GetMain().GetRes()));
-            return ne == e ? this : (InputSValue)new DInputSValue(ne);
+            return ne == e ? this : new DInputSValue(ne);
         }
         
         public override InputSValue Optimize(HashSet<string> nvn, HashSet<string> svn) => Simplify(e.Optimize(nvn, svn));
