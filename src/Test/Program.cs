@@ -31,12 +31,13 @@ namespace Test
                 }
             });
             var wait_thr = new Thread(te.WaitAndAbort);
+            wait_thr.IsBackground = true;
             te.exec_thr.Start();
             wait_thr.Start();
             te.exec_thr.Join();
-            // прерванный поток ждёт, пока WaitAndAbort не запишет res
-            if (!aborted) wait_thr.Abort();
-            wait_thr.Join();
+            // если p прервали, ждём, пока WaitAndAbort не запишет res; иначе wait_thr досыпает в фоне:
+            // mono иногда падает, если прервать только что запущенный поток
+            if (aborted) wait_thr.Join();
             err?.Throw();
             return te.res;
         }
